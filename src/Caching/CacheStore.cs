@@ -48,9 +48,14 @@ namespace Samurai.Wakizashi.Caching
 			if (item == null) { throw new System.ArgumentNullException("item"); }
 			if (FindItemByEquality(item) != null)
 			{
-				T readValue;
-				// TryTake removes an arbitrary element, not necessarily the matching one.
-				Items.TryTake(out readValue);
+				// TryTake removes an arbitrary element, so the bag is emptied and the other items
+				// are added back.
+				var remaining = Items.Where(i => !i.Equals(item)).ToArray();
+				Clear();
+				foreach (var other in remaining)
+				{
+					Items.Add(other);
+				}
 			}		
 		}
 		

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Samurai.Wakizashi.Validation.Rules;
 
 namespace Samurai.Wakizashi.Validation
@@ -9,13 +10,18 @@ namespace Samurai.Wakizashi.Validation
     public static class DateTimeValidationExtensions
     {
         /// <summary>
-        /// Stores both bounds as strings made with the current culture's ToString, so the rule must
-        /// parse them back the same way.
+        /// Bounds are stored in an ISO 8601 form with the full fraction of a second, which
+        /// DateTime.TryParse reads back the same in any culture.
+        /// </summary>
+        private const string BoundFormat = "yyyy-MM-dd'T'HH:mm:ss.fffffff";
+
+        /// <summary>
+        /// Stores both bounds as strings that the rule parses back.
         /// </summary>
         public static IRuleBinding<T, DateTime> FallsBetween<T>(this IRuleOptions<T, DateTime> options, DateTime startDate, DateTime endDate)
             where T : class
         {
-            options.Binding.Rule = new DateTimeRangeRule(){MinimumAllowed = startDate.ToString(), MaximumAllowed = endDate.ToString()};
+            options.Binding.Rule = new DateTimeRangeRule(){MinimumAllowed = ToBound(startDate), MaximumAllowed = ToBound(endDate)};
             return options.Binding;
         }
 
@@ -26,7 +32,7 @@ namespace Samurai.Wakizashi.Validation
         public static IRuleBinding<T, DateTime> IsEarlierThan<T>(this IRuleOptions<T, DateTime> options, DateTime dateToCompare)
             where T : class
         {        
-            options.Binding.Rule = new DateTimeRangeRule(){MaximumAllowed = dateToCompare.Subtract(new TimeSpan(0,0,0,0,1)).ToString()};
+            options.Binding.Rule = new DateTimeRangeRule(){MaximumAllowed = ToBound(dateToCompare.Subtract(new TimeSpan(0,0,0,0,1)))};
             return options.Binding;
         }
 
@@ -36,8 +42,13 @@ namespace Samurai.Wakizashi.Validation
         public static IRuleBinding<T, DateTime> IsLaterThan<T>(this IRuleOptions<T, DateTime> options, DateTime dateToCompare)
             where T : class
         {
-            options.Binding.Rule = new DateTimeRangeRule() { MinimumAllowed = dateToCompare.AddMilliseconds(1).ToString() };
+            options.Binding.Rule = new DateTimeRangeRule() { MinimumAllowed = ToBound(dateToCompare.AddMilliseconds(1)) };
             return options.Binding;
+        }
+
+        private static string ToBound(DateTime date)
+        {
+            return date.ToString(BoundFormat, CultureInfo.InvariantCulture);
         }
     }
 }

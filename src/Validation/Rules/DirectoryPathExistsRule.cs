@@ -15,19 +15,24 @@ namespace Samurai.Wakizashi.Validation.Rules
 
 			var convertedValue = PropertyUnderValidation.GetValue<string>();
 
-			// No early return, so an empty value also reaches the directory check and ends with
-			// "Directory not found".
+			// No early return, so an empty value also reaches the directory check; the first
+			// message set is kept.
 			if (string.IsNullOrEmpty(convertedValue))
 			{
 				IsValid = false;
-				// Unlike the other rules, this one overwrites any custom InvalidMessage.
-				InvalidMessage = "No value provided";
+				if (string.IsNullOrEmpty(InvalidMessage))
+				{
+					InvalidMessage = "No value provided";
+				}
 			}
 
 			if (!Directory.Exists(convertedValue))
 			{
 				IsValid = false;
-				InvalidMessage = "Directory not found";
+				if (string.IsNullOrEmpty(InvalidMessage))
+				{
+					InvalidMessage = "Directory not found";
+				}
 			}
 		}
 		#endregion

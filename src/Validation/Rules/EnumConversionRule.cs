@@ -35,8 +35,7 @@ namespace Samurai.Wakizashi.Validation.Rules
 				IsValid = false;
 				if (string.IsNullOrEmpty(InvalidMessage))
 				{
-					// The message shows the property value, not the unresolved type name.
-					InvalidMessage = string.Format("Invalid EnumType provided: {0}", convertedValue);
+					InvalidMessage = string.Format("Invalid EnumType provided: {0}", EnumType);
 				}
 				return;
 			}

@@ -16,7 +16,7 @@ namespace Samurai.Wakizashi.Validation.Rules.Enumerable
             EnsureTarget();
             IsValid = true;
 
-            if (!PropertyUnderValidation.PropertyInformation.PropertyType.GetInterfaces().Contains(typeof(IEnumerable)))
+            if (!typeof(IEnumerable).IsAssignableFrom(PropertyUnderValidation.PropertyInformation.PropertyType))
             {
                 IsValid = false;
                 if (string.IsNullOrEmpty(InvalidMessage))

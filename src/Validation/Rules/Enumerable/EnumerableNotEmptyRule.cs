@@ -18,9 +18,8 @@ namespace Samurai.Wakizashi.Validation.Rules.Enumerable
             EnsureTarget();
             IsValid = true;
 
-            // The check reads the declared property type's interfaces, so a property declared as
-            // IEnumerable itself fails here, since an interface type does not list itself.
-            if (!PropertyUnderValidation.PropertyInformation.PropertyType.GetInterfaces().Contains(typeof(IEnumerable)))
+            // A property declared as IEnumerable itself passes, as does one whose type implements it.
+            if (!typeof(IEnumerable).IsAssignableFrom(PropertyUnderValidation.PropertyInformation.PropertyType))
             {
                 IsValid = false;
                 if (string.IsNullOrEmpty(InvalidMessage))
