@@ -46,5 +46,24 @@ namespace Samurai.Wakizashi.Tests
             Assert.Same(store, reported);
             Assert.Empty(store.AllItems);
         }
+
+        [Fact]
+        public void NullItemsAreRefused()
+        {
+            var store = new CacheStore<string>();
+
+            Assert.Throws<ArgumentNullException>(() => store.CacheItem(null));
+            Assert.Throws<ArgumentNullException>(() => store.EvictItem(null));
+        }
+
+        [Fact]
+        public void NonPositiveExpirationTimeSpanBecomesOneMinuteOnceAnItemIsCached()
+        {
+            var store = new ExpiringCacheStore<string> { ExpirationTimeSpan = TimeSpan.Zero };
+
+            store.CacheItem("a");
+
+            Assert.Equal(TimeSpan.FromMinutes(1), store.ExpirationTimeSpan);
+        }
     }
 }

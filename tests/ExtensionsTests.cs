@@ -1,3 +1,4 @@
+using System;
 using Samurai.Wakizashi.Extensions;
 using Xunit;
 
@@ -31,6 +32,18 @@ namespace Samurai.Wakizashi.Tests
 
             Assert.Equal("Bo", back.Name);
             Assert.Equal(7, back.Age);
+        }
+
+        [Fact]
+        public void ObjectRoundTripsThroughXmlUnderADefaultNamespace()
+        {
+            var xml = new Person { Name = "Cy", Age = 3 }.ToXml("urn:people");
+
+            var back = (Person)ObjectExtensions.FromXml(typeof(Person), xml, "urn:people");
+
+            Assert.Contains("xmlns=\"urn:people\"", xml);
+            Assert.Equal("Cy", back.Name);
+            Assert.Throws<InvalidOperationException>(() => ObjectExtensions.FromXml(typeof(Person), xml));
         }
     }
 }

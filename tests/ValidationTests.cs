@@ -64,6 +64,28 @@ namespace Samurai.Wakizashi.Tests
         }
 
         [Fact]
+        public void ValidatorsOfTwoObjectsOfOneTypeKeepTheirOwnRules()
+        {
+            var bad = Validator<Signup>.Create(new Signup { Name = null, Age = 20 });
+            var good = Validator<Signup>.Create(new Signup { Name = "Bo", Age = 20 });
+
+            Assert.Equal("Value is required", bad.Validate().GetFirstMessage());
+            var result = good.Validate();
+            Assert.True(result.IsValid);
+            Assert.Equal(string.Empty, result.GetFirstMessage());
+        }
+
+        [Fact]
+        public void RuleBindingValidatesItsOwnPropertyOnly()
+        {
+            var validator = Validator<Signup>.Create(new Signup { Name = "", Age = 20, Score = 11 });
+
+            var result = validator.That(x => x.Score).IsBetween(1, 10).Validate();
+
+            Assert.Equal(new[] { "Score" }, result.InvalidProperties.Keys);
+        }
+
+        [Fact]
         public void DomainValidatorRecordsWhatItsLogicFinds()
         {
             var validator = new DomainValidator<int>();
