@@ -48,6 +48,28 @@ namespace Samurai.Wakizashi.Tests
         }
 
         [Fact]
+        public void EachClockStopsAfterItFiresWhenAnEvictedCacheIsRefilled()
+        {
+            var calls = 0;
+            var secondCall = new ManualResetEventSlim();
+            var thirdCall = new ManualResetEventSlim();
+            var store = new ExpiringCacheStore<string> { ExpirationTimeSpan = TimeSpan.FromMilliseconds(50) };
+            store.ExpireAction = s =>
+            {
+                var call = Interlocked.Increment(ref calls);
+                if (call == 2) secondCall.Set();
+                if (call == 3) thirdCall.Set();
+            };
+
+            store.CacheItem("a");
+            store.EvictItem("a");
+            store.CacheItem("b");
+
+            Assert.True(secondCall.Wait(TimeSpan.FromSeconds(10)));
+            Assert.False(thirdCall.Wait(TimeSpan.FromMilliseconds(500)));
+        }
+
+        [Fact]
         public void NullItemsAreRefused()
         {
             var store = new CacheStore<string>();

@@ -46,6 +46,7 @@ namespace Samurai.Wakizashi.Tests
             yield return new object[] { new MustIncludeTextRule { SearchText = "b" }, "", "Could not match text: b" };
             yield return new object[] { new CannotIncludeTextRule { SearchText = "abc" }, "xABCx", null };
             yield return new object[] { new CannotIncludeTextRule { SearchText = "abc" }, "xabcx", "String cannot contain text: abc" };
+            yield return new object[] { new CannotIncludeTextRule { SearchText = "abc" }, null, null };
             yield return new object[] { new RegexMatchRule { RegularExpression = "^[0-9]+$" }, "42", null };
             yield return new object[] { new RegexMatchRule { RegularExpression = "^[0-9]+$" }, "4x", "Could not match expression" };
             yield return new object[] { new RegexMatchRule { RegularExpression = "^$|x" }, "", "Could not match expression" };

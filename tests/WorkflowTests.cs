@@ -36,14 +36,17 @@ namespace Samurai.Wakizashi.Tests
             var workflow = new SequentialWorkflow<Context>(context);
             workflow.RegisterStep(() => context.Ran.Add("first"));
             workflow.RegisterStep(c => c.Ran.Add("second"));
-            workflow.RegisterStep(new DelegatedWorkflowStep<Context>(c => c.Ran.Add("third")));
+            var third = new DelegatedWorkflowStep<Context>(c => c.Ran.Add("third"));
+            workflow.RegisterStep(third);
             WorkflowCompletedEventArgs<Context> completed = null;
-            workflow.WorkflowCompleted += (s, e) => completed = e;
+            var thirdCompleted = false;
+            workflow.WorkflowCompleted += (s, e) => { completed = e; thirdCompleted = third.HasCompleted; };
 
             workflow.Start();
 
             Assert.Equal(new[] { "first", "second", "third" }, context.Ran);
             Assert.Same(context, completed.Context);
+            Assert.True(thirdCompleted);
         }
 
         [Fact]
@@ -136,8 +139,10 @@ namespace Samurai.Wakizashi.Tests
         {
             var workflow = Workflow("a");
             workflow.LoopWorkflow = true;
+            var depths = new List<int>();
             workflow.RegisterStep(c =>
             {
+                depths.Add(new System.Diagnostics.StackTrace().FrameCount);
                 if (c.Ran.Count == 3)
                 {
                     workflow.RequestStop();
@@ -150,6 +155,7 @@ namespace Samurai.Wakizashi.Tests
 
             Assert.Equal(new[] { "a", "a", "a" }, workflow.Context.Ran);
             Assert.Equal(3, completions);
+            Assert.Equal(depths[1], depths[2]);
         }
 
         [Theory]

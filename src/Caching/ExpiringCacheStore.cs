@@ -16,13 +16,16 @@ namespace Samurai.Wakizashi.Caching
         public override void CacheItem(T item)
         {   
             // Checked before adding, so the timer starts only when the first item enters an empty
-            // cache.
-            bool noItemsInCache = Items.Count == 0;
+            // cache; the lock keeps concurrent adds and the clearing from interleaving.
+            lock (this)
+            {
+                bool noItemsInCache = Items.Count == 0;
 
-            base.CacheItem(item);
+                base.CacheItem(item);
 
-            if (noItemsInCache)
-                BeginExpirationClock();
+                if (noItemsInCache)
+                    BeginExpirationClock();
+            }
         }
 
         public TimeSpan ExpirationTimeSpan { get; set; }
@@ -31,11 +34,12 @@ namespace Samurai.Wakizashi.Caching
 
         protected void ExpirationTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // The timer is fired once and then disposed; the next item added to an empty cache
-            // starts a new one.
-            _expirationTimer.Stop();
-            _expirationTimer.Elapsed -= ExpirationTimer_Elapsed;
-            _expirationTimer.Dispose();
+            // The timer that fired is stopped and disposed, even if a later one has replaced it;
+            // the next item added to an empty cache starts a new one.
+            var expirationTimer = (System.Timers.Timer) sender;
+            expirationTimer.Stop();
+            expirationTimer.Elapsed -= ExpirationTimer_Elapsed;
+            expirationTimer.Dispose();
 
             // clear cache of all items
             lock (this)

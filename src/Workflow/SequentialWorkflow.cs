@@ -26,6 +26,12 @@ namespace Samurai.Wakizashi.Workflow
 		/// </summary>
 		private KeyValuePair<IWorkflowStep<T>, Predicate<T>>[] _allSteps;
 		private bool _stopFlagSet;
+		/// <summary>
+		/// The thread whose Loop is restarting the workflow, and whether a pass that ended on its
+		/// stack asked for another one.
+		/// </summary>
+		private Thread _loopingThread;
+		private bool _loopRequested;
 
 		private Validation.IValidator<T> _contextValidator;
 		
@@ -375,7 +381,21 @@ namespace Samurai.Wakizashi.Workflow
 				_underlyingQueue.Enqueue(kvp);
 			}
 
-			Start();
+			// A pass of synchronous steps ends inside the Start of the pass before it; that Loop
+			// restarts the workflow once the stack has unwound, so passes do not nest.
+			if (_loopingThread == Thread.CurrentThread)
+			{
+				_loopRequested = true;
+				return;
+			}
+
+			_loopingThread = Thread.CurrentThread;
+			do
+			{
+				_loopRequested = false;
+				Start();
+			} while (_loopRequested);
+			_loopingThread = null;
 		}
 
 		private static void ExecuteStep(IWorkflowStep<T> step)

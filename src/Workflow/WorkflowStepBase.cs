@@ -77,8 +77,10 @@ namespace Samurai.Wakizashi.Workflow
         /// </summary>
         public void NotifyStepCompleted()
         {
-            // Handlers run before HasCompleted is set, so a handler that reads HasCompleted on
-            // this step still sees false.
+            // Set before the handlers run, whether or not anyone is subscribed, so a handler sees
+            // this step as completed and a reset made inside a handler is kept.
+            HasCompleted = true;
+
             if (Completed != null)
             {
                 Completed(this, new WorkflowStepCompletedEventArgs<T>
@@ -86,10 +88,6 @@ namespace Samurai.Wakizashi.Workflow
                     Context = Context
                     });
             }
-
-            // Set whether or not anyone is subscribed; ResetCompletedFlag is the only public way
-            // back to false.
-            HasCompleted = true;
         }
 
         /// <summary>

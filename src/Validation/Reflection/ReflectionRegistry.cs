@@ -40,30 +40,32 @@ namespace Samurai.Wakizashi.Validation.Reflection
 		/// <remarks>Returned list is a copy each time; it can be manupulated safely.</remarks>
 		public Dictionary<string, IList<IRule>> GetAllRulesAppliedToType(Type type)
 		{
-			// Read outside the lock while another thread may be writing under it; two callers can
-			// both scan the same type.
-			if (!typeToRuleMap.ContainsKey(type))
+			lock (syncRoot)
 			{
-				CacheRuleToPropertyMapForType(type);
+				// Read, scanned and copied under the lock, so no caller sees a type's rules half cached.
+				if (!typeToRuleMap.ContainsKey(type))
+				{
+					CacheRuleToPropertyMapForType(type);
+				}
+
+				// A type with no rule attributes is never stored, so it is rescanned on every call.
+				if (!typeToRuleMap.ContainsKey(type))
+				{
+					return new Dictionary<string, IList<IRule>>(0);
+				}
+
+				var cachedRules = typeToRuleMap[type];
+				var returnList = new Dictionary<string, IList<IRule>>(cachedRules.Count);
+
+				foreach (var kvp in cachedRules)
+				{
+					// Each rule is cloned so callers can bind it to a target without mutating the
+					// cached instance.
+					returnList.Add(kvp.Key, CloneRuleList(kvp.Value));
+				}
+
+				return returnList;
 			}
-
-			// A type with no rule attributes is never stored, so it is rescanned on every call.
-			if (!typeToRuleMap.ContainsKey(type))
-			{
-				return new Dictionary<string, IList<IRule>>(0);
-			}
-
-			var cachedRules = typeToRuleMap[type];
-			var returnList = new Dictionary<string, IList<IRule>>(cachedRules.Count);
-
-			foreach (var kvp in cachedRules)
-			{
-				// Each rule is cloned so callers can bind it to a target without mutating the
-				// cached instance.
-				returnList.Add(kvp.Key, CloneRuleList(kvp.Value));
-			}
-
-			return returnList;
 		}
 
 		/// <summary>

@@ -26,8 +26,8 @@ namespace Samurai.Wakizashi.Validation.Rules
             var text = PropertyUnderValidation.GetValue<string>();
 
             // The match is ordinal and case sensitive: with SearchText "abc", "xABCx" passes and
-            // "xabcx" fails.
-            if(!text.Contains(SearchText))
+            // "xabcx" fails. A null value holds no text, so it passes.
+            if(text == null || !text.Contains(SearchText))
             {
                 return;
             }
