@@ -27,9 +27,9 @@ namespace Samurai.Wakizashi.Extensions
             var xs = new XmlSerializer(o.GetType(), defaultNamespace);
 
             // A StringWriter reports UTF-16 as its encoding, so the XML declaration reads utf-16.
-            var ms = new System.IO.StringWriter();
-            xs.Serialize(ms, o, null);
-            return ms.ToString();
+            var writer = new System.IO.StringWriter();
+            xs.Serialize(writer, o, null);
+            return writer.ToString();
 
         }
 
