@@ -33,7 +33,7 @@ namespace Samurai.Wakizashi.Workflow
         {
             // Only exactly zero is rejected here; any other length, including one under zero, is
             // passed on to the timer as is.
-            if (lengthOfTimeToPause == TimeSpan.FromSeconds(0))
+            if (lengthOfTimeToPause == TimeSpan.Zero)
             {
                 throw new InvalidOperationException("Length of time to pause cannot be zero seconds");
             }
@@ -49,9 +49,9 @@ namespace Samurai.Wakizashi.Workflow
             // The callback runs on a thread pool thread, so ExecuteStep returns at once and the
             // step reports completion later from another thread.
             _pauseTimer = new Timer(TimeElapsed);
-            // A period of -1 ms makes the timer fire once only, after the pause length, with no
+            // An infinite period makes the timer fire once only, after the pause length, with no
             // repeat.
-            _pauseTimer.Change(_lengthOfTimeToPause, TimeSpan.FromMilliseconds(-1));
+            _pauseTimer.Change(_lengthOfTimeToPause, Timeout.InfiniteTimeSpan);
 
             if (_log.IsDebugEnabled)
             {
