@@ -75,8 +75,7 @@ namespace Samurai.Wakizashi.Workflow
 		{
 			get
 			{
-				var temp = _underlyingQueue.ToArray();
-				return temp.Select(kvp => kvp.Key).ToArray();
+				return _underlyingQueue.ToArray().Select(kvp => kvp.Key).ToArray();
 			}
 		}
 
