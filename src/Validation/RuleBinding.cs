@@ -7,7 +7,7 @@ namespace Samurai.Wakizashi.Validation
 {
     /// <summary>
     /// A fluent means to describe the requirements for a property belonging to a
-    /// ValidationAdapter
+    /// Validator
     /// </summary>
     public class RuleBinding<T, TProperty> : IRuleBinding<T, TProperty>, IFluent where T : class
     {
